@@ -69,15 +69,15 @@ public class GameServiceManager : MonoBehaviour {
 					onShop.instance.reviveText.text = GameData.instance.getConsumableItem("Revive").ToString();
 				break;
 				case "7500 Banana":
-					GameData.instance.addCoin(7500);
+					GameData.instance.setCoin(GameData.instance.getCoin + 7500);
 					onShop.instance.coinText.text = GameData.instance.getCoin.ToString();
 				break;
 				case "20000 Banana":
-					GameData.instance.addCoin(20000);
+					GameData.instance.setCoin(GameData.instance.getCoin + 20000);
 					onShop.instance.coinText.text = GameData.instance.getCoin.ToString();
 				break;
 				case "50000 Banana":
-					GameData.instance.addCoin(50000);
+					GameData.instance.setCoin(GameData.instance.getCoin + 50000);
 					onShop.instance.coinText.text = GameData.instance.getCoin.ToString();
 				break;
 				case "Character Warrior":
@@ -174,7 +174,7 @@ public class GameServiceManager : MonoBehaviour {
 			if(waitToInit) {
 				waitToInit = false;
 				if(adsToBanana) {
-					GameData.instance.addCoin(10);
+					GameData.instance.setCoin(GameData.instance.getCoin + 10);
 					adsToBanana = false;
 				} else {
 					GameData.instance.addConsumableItem("Revive", 1);
