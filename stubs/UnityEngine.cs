@@ -23,13 +23,7 @@ namespace UnityEngine
 		public static void Frame(float seconds)
 		{
 			Time.frameCount++;
-			while (fresh.Count > 0)
-			{
-				var batch = fresh.ToArray();
-				fresh.Clear();
-				foreach (var c in batch) Call(c, "Awake");
-				foreach (var c in batch) Call(c, "Start");
-			}
+			Begin();
 			Time.deltaTime = seconds * Time.timeScale;
 			Time.time += Time.deltaTime;
 			if (Time.deltaTime > 0)
@@ -53,6 +47,19 @@ namespace UnityEngine
 				foreach (var go in objects.ToArray())
 					if (!go.persistent) { go.destroyed = true; objects.Remove(go); }
 				scenes[index]();
+				Begin();
+			}
+		}
+
+		// Awake on every new component, then Start.
+		static void Begin()
+		{
+			while (fresh.Count > 0)
+			{
+				var batch = fresh.ToArray();
+				fresh.Clear();
+				foreach (var c in batch) Call(c, "Awake");
+				foreach (var c in batch) Call(c, "Start");
 			}
 		}
 

@@ -9,8 +9,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the game as the example does, from scene 0 with empty PlayerPrefs, and stops on the first
-// frame of the game scene (Awake and Start done, the menu paused). Its commands print into a buffer that Run returns.
+// Each test starts the game as the example does, from scene 0 with empty PlayerPrefs, and stops on the frame
+// that loads the game scene (Awake and Start done, the menu paused). Its commands print into a buffer that Run returns.
 public abstract class Play
 {
 	readonly Game game;
@@ -24,7 +24,7 @@ public abstract class Play
 		Console.SetOut(output);
 		game = new Game();
 		while (!Host.objects.Exists(go => go.name == "menu")) game.Run("frames 1");
-		started = Run("frames 1");
+		started = output.ToString();
 	}
 
 	protected string Run(params string[] commands)
