@@ -167,7 +167,7 @@ namespace UnityEngine
 		public Vector3 position;
 		public Vector3 localScale = new Vector3(1, 1, 1);
 		public Transform parent;
-		public Vector3 localPosition { get => position; set => position = value; }
+		public Vector3 localPosition => position;
 		public Vector3 up => new Vector3(0, 1, 0);
 		public Vector3 right => new Vector3(1, 0, 0);
 	}
@@ -244,7 +244,7 @@ namespace UnityEngine
 	public static class Random
 	{
 		static readonly System.Random generator = new System.Random();
-		public static int Range(int min, int max) => min < max ? generator.Next(min, max) : min;
+		public static int Range(int min, int max) => generator.Next(min, max);
 	}
 
 	public struct Vector2
@@ -320,8 +320,7 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying;
-		public void Play() { isPlaying = true; }
+		public void Play() { }
 	}
 
 	[Flags]
