@@ -168,6 +168,7 @@ public class Game
 		var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return;
 		string rest = string.Join(" ", words.Skip(1));
+		string middle = words.Length > 2 ? string.Join(" ", words[1..^1]) : "";
 		bool ready = player != null;
 		switch (words[0])
 		{
@@ -198,7 +199,7 @@ public class Game
 				var size = player.GetComponent<BoxCollider2D>().size;
 				Vector2 contact = player.transform.position;
 				contact += words[^1] == "top" ? new Vector2(0, size.y / 2) : new Vector2(size.x / 2, 0);
-				Host.Send(player, "OnCollisionEnter2D", new Collision2D(Thing(string.Join(" ", words[1..^1]), 1), contact));
+				Host.Send(player, "OnCollisionEnter2D", new Collision2D(Thing(middle, 1), contact));
 				return;
 			case "press" when words.Length > 1:
 				var button = Host.objects.Find(go => go.name == rest && go.activeInHierarchy)?.GetComponent<Button>();
@@ -207,9 +208,9 @@ public class Game
 				return;
 			case "call" when words.Length > 2 && Call(words[1], words[2], string.Join(" ", words.Skip(3))):
 				return;
-			case "slide" when words.Length > 2 && sliders.TryGetValue(string.Join(" ", words[1..^1]), out var moved)
+			case "slide" when words.Length > 2 && sliders.TryGetValue(middle, out var moved)
 				&& float.TryParse(words[^1], NumberStyles.Float, CultureInfo.InvariantCulture, out float value):
-				Host.objects.Find(go => go.name == string.Join(" ", words[1..^1])).GetComponent<Slider>().value = value;
+				Host.objects.Find(go => go.name == middle).GetComponent<Slider>().value = value;
 				moved();
 				return;
 			case "show" when ready:
