@@ -137,6 +137,8 @@ public class GameServiceManager : MonoBehaviour {
 			restart = toRestart;
 		} else {
 			SA_Singleton<AdMediation>.Instance.resetAction();
+			SA_Singleton<AdMediation>.Instance.OnVideoLoadComplete += HandleOnVideoLoadComplete;
+			SA_Singleton<AdMediation>.Instance.OnVideoFinished += HandleOnVideoFinished;
 			SA_Singleton<AdMediation>.Instance.Init();
 			SA_Singleton<AdMediation>.Instance.LoadVideo();
 		}
@@ -148,6 +150,8 @@ public class GameServiceManager : MonoBehaviour {
 			adsToBanana = true;
 		} else {
 			SA_Singleton<AdMediation>.Instance.resetAction();
+			SA_Singleton<AdMediation>.Instance.OnVideoLoadComplete += HandleOnVideoLoadComplete;
+			SA_Singleton<AdMediation>.Instance.OnVideoFinished += HandleOnVideoFinished;
 			SA_Singleton<AdMediation>.Instance.Init();
 			SA_Singleton<AdMediation>.Instance.LoadVideo();
 		}
@@ -162,6 +166,8 @@ public class GameServiceManager : MonoBehaviour {
 			waitToInit = true;
 		} else {
 			SA_Singleton<AdMediation>.Instance.resetAction();
+			SA_Singleton<AdMediation>.Instance.OnVideoLoadComplete += HandleOnVideoLoadComplete;
+			SA_Singleton<AdMediation>.Instance.OnVideoFinished += HandleOnVideoFinished;
 			SA_Singleton<AdMediation>.Instance.Init();
 			SA_Singleton<AdMediation>.Instance.LoadVideo();
 		}
@@ -183,10 +189,13 @@ public class GameServiceManager : MonoBehaviour {
 			onShop.instance.coinText.text = GameData.instance.getCoin.ToString();
 			onShop.instance.reviveText.text = GameData.instance.getConsumableItem("Revive").ToString();
 			if(restart) {
+				restart = false;
 				endLessController.instance.revive = true;
 				endLessController.instance.RestartGame(false);
 			}
 			SA_Singleton<AdMediation>.Instance.resetAction();
+			SA_Singleton<AdMediation>.Instance.OnVideoLoadComplete += HandleOnVideoLoadComplete;
+			SA_Singleton<AdMediation>.Instance.OnVideoFinished += HandleOnVideoFinished;
 			SA_Singleton<AdMediation>.Instance.Init();
 			SA_Singleton<AdMediation>.Instance.LoadVideo();
 		} 

@@ -89,6 +89,7 @@ public class M_VideoLoadResult { public bool IsSucceeded; }
 public class M_VideoFinishResult { public bool IsSucceeded; }
 
 // A load succeeds and a shown video is watched to its end, each reported on a later frame.
+// resetAction forgets a loaded video and drops the load and finish handlers.
 public class AdMediation : MonoBehaviour
 {
 	public event Action<M_VideoLoadResult> OnVideoLoadComplete;
@@ -96,7 +97,7 @@ public class AdMediation : MonoBehaviour
 	public bool IsVideoReady { get; private set; }
 	int loadFrame = -1, showFrame = -1;
 
-	public void resetAction() { IsVideoReady = false; }
+	public void resetAction() { IsVideoReady = false; OnVideoLoadComplete = null; OnVideoFinished = null; }
 	public void Init() { }
 	public void LoadVideo() { loadFrame = Time.frameCount; }
 	public void ShowVideo() { IsVideoReady = false; showFrame = Time.frameCount; Console.WriteLine("ad: rewarded video shown"); }
