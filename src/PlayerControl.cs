@@ -65,8 +65,10 @@ public class PlayerControl : MonoBehaviour
 		instance = this;
 		GameData.instance.buyNonConsumable("Parachute0");
 		GameData.instance.buyNonConsumable("Player0");
-		GameData.instance.equip("Player", "Player0");
-		GameData.instance.equip("Parachute", "Parachute0");
+		if (GameData.instance.getEquip("Player") == "")
+			GameData.instance.equip("Player", "Player0");
+		if (GameData.instance.getEquip("Parachute") == "")
+			GameData.instance.equip("Parachute", "Parachute0");
 	}
 
 	void Start()
@@ -165,6 +167,7 @@ public class PlayerControl : MonoBehaviour
 	{
 		GameData.instance.consumeConsumableItem("DoubleBanana", 1);
 		GameData.instance.doubleBanana = true;
+		timer2 = 10f;
 	}
 
 	void glideDown()
