@@ -255,6 +255,7 @@ public class Game
 		if (method == null) return false;
 		method.Invoke(target, method.GetParameters().Select(p => argument == "" ? p.DefaultValue
 			: p.ParameterType == typeof(GameObject) ? Host.objects.Find(go => go.name == argument)
+			: p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, argument)
 			: Convert.ChangeType(argument, p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
 		return true;
 	}

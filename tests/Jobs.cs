@@ -92,18 +92,20 @@ public class Jobs : Play
 	public void PowerUpsSpendOneItemAndEndAfterTenSeconds()
 	{
 		GameData.instance.setConsumableItem("Magnet", 2);
-		GameData.instance.setConsumableItem("DoubleBanana", 1);
+		GameData.instance.setConsumableItem("DoubleBanana", 2);
 		NewRun();
 		Assert.True(Shown("magnet") && Shown("double banana"));
 		Assert.False(Shown("boost") || Shown("double boost"));
 		Run("press start", "press magnet", "press double banana", "frames 590");
 		Assert.Equal(1, GameData.instance.getConsumableItem("Magnet"));
-		Assert.Equal(0, GameData.instance.getConsumableItem("DoubleBanana"));
+		Assert.Equal(1, GameData.instance.getConsumableItem("DoubleBanana"));
 		Assert.True(PlayerControl.instance.MagnetOn && Shown("magnet") == false && PlayerControl.instance.MagnetCollider.activeSelf);
 		Assert.True(GameData.instance.doubleBanana);
 		Run("frames 20");
 		Assert.False(PlayerControl.instance.MagnetOn || PlayerControl.instance.MagnetCollider.activeSelf);
 		Assert.False(GameData.instance.doubleBanana);
+		Run("press double banana", "frames 1");
+		Assert.True(GameData.instance.doubleBanana);
 		GameData.instance.buyNonConsumable("DoubleBananaPermanent");
 		NewRun("press start", "frames 660");
 		Assert.True(GameData.instance.doubleBanana);
@@ -135,6 +137,8 @@ public class Jobs : Play
 		Run("touch Gate 2");
 		Assert.True(Shown("snow"));
 		Assert.False(Shown("forest") || Shown("wood"));
+		Run("call endLessController switchEnvirontment woodEnvirontment");
+		Assert.True(Shown("wood"));
 		Assert.False(endLessController.instance.isBoosting);
 		Run("hit Gate 3 side");
 		Assert.True(Dead && Shown("gate popup"));
@@ -177,7 +181,9 @@ public class Jobs : Play
 		Run("press watch ads", "frames 1");
 		Assert.False(Dead);
 		Assert.Equal(1, Hearts);
-		Run("touch Obstacle", "frames 1", "press restart", "frames 2");
+		Run("touch Obstacle", "frames 1", "call GameServiceManager AdsToBanana", "frames 1");
+		Assert.True(Dead);
+		Run("press restart", "frames 2");
 		Assert.True(Shown("menu"));
 		Assert.False(Dead);
 		Assert.Equal(0, Scores.instance.tempDistance);
@@ -191,8 +197,12 @@ public class Jobs : Play
 		Assert.True(Shown("watch ads"));
 		Run("call GameServiceManager AdsToBanana", "frames 1");
 		Assert.Equal("10", Label("shop bananas"));
+		Run("frames 1", "call GameServiceManager AdsToBanana", "frames 1");
+		Assert.Equal("20", Label("shop bananas"));
+		Run("call GameServiceManager AdsToBanana", "frames 1", "call GameServiceManager AdsToBanana", "frames 1");
+		Assert.Equal("30", Label("shop bananas"));
 		NewRun("press start", "touch Coin", "touch Obstacle", "frames 1");
-		Assert.Equal(11, GameData.instance.getCoin);
+		Assert.Equal(31, GameData.instance.getCoin);
 	}
 
 	[Fact]
@@ -216,6 +226,9 @@ public class Jobs : Play
 		Store.MarkPaid("Character Swat");
 		Store.MarkPaid("Parachute Gliding");
 		Run("call GameServiceManager purchaseItem Character Swat", "call GameServiceManager purchaseItem Parachute Gliding");
+		Assert.Equal("Swat", PlayerControl.instance.anim.runtimeAnimatorController.name);
+		Assert.Equal(3, Param("Parachute"));
+		NewRun();
 		Assert.Equal("Swat", PlayerControl.instance.anim.runtimeAnimatorController.name);
 		Assert.Equal(3, Param("Parachute"));
 		GameData.instance.setCoin(42);
