@@ -105,24 +105,24 @@ public class PlayerHealth : MonoBehaviour
 	{
 		Vector3 contact = col.contacts[0].point - transform.position;
 		
-		int caseSwtch = 0;
+		int contactSide = 0;
 		if (Vector3.Angle(contact, transform.up) <= topAngle)
 		{
-			caseSwtch = 1;
+			contactSide = 1;
 		}
 		else if (Vector3.Angle(contact, transform.right) <= sideAngle)
 		{
-			caseSwtch = 2;
+			contactSide = 2;
 		}
 		else if (Vector3.Angle(contact, -transform.right) <= sideAngle)
 		{
-			caseSwtch = 3;
+			contactSide = 3;
 		}
 		else
 		{
-			caseSwtch = 4;
+			contactSide = 4;
 		}
-        switch (caseSwtch)
+        switch (contactSide)
         {
 			case 2:
 		switch (col.gameObject.tag)
