@@ -85,14 +85,14 @@ public class Scores : MonoBehaviour
                 isdoneagain = true;
                 endLessController.instance.reviveDone = false;
 
-            SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore(GameData.instance.leaderBoard_Id,long.Parse(Mathf.CeilToInt(tempDistance).ToString()));
+            SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore(GameData.instance.leaderBoard_Id,Mathf.CeilToInt(tempDistance));
 
             GameData.instance.saveCoin();
             GameData.instance.setDistance(tempDistance);
 
             ScoreEndLbl.text = GameData.instance.tempCoin.ToString();
                         DistanceEndLbl.text = "Distance : " + Mathf.CeilToInt(tempDistance).ToString();
-            BestDistance.text = "Best : " + Mathf.CeilToInt((float)GameData.instance.getDistance).ToString();
+            BestDistance.text = "Best : " + GameData.instance.getDistance.ToString();
             }
 
         }
