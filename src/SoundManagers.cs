@@ -75,12 +75,10 @@ public class SoundManagers : MonoBehaviour {
 	{
 		for (int i = 0; i < sounds.Length; i++) {
 			if (sounds [i].name == _name) {
-				int j = i;
-				i = sounds.Length;
-				
 				BGM.Stop ();
-				BGM.clip = sounds [j].clip;
+				BGM.clip = sounds [i].clip;
 				BGM.Play ();
+				break;
 			}
 		}
 	}
