@@ -22,7 +22,7 @@ public class MainMenuManager : MonoBehaviour {
 		if (Time.timeScale > 0)
 			return;
 		
-		if(Input.GetKeyDown(KeyCode.Escape) && !ExitGame == true)
+		if(Input.GetKeyDown(KeyCode.Escape) && !ExitGame)
 		{
        		ExitGame = true;
 
